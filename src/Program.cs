@@ -1,0 +1,55 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace Launcher {
+    static class Program {
+        static void EndTask(string taskname) {
+            foreach (var process in from pr in Process.GetProcesses()
+                                    where pr.ProcessName == taskname
+                                    select pr) {
+
+                process.Kill();
+            }
+        }
+
+        [STAThread]
+        static void Main(string[] args) {
+            bool isUpdater = false;
+            string oldPath = String.Empty, proccessName = String.Empty;
+
+            if (args.Length > 2) {
+                try {
+                    if (args[0].Equals("-update")) {
+                        oldPath = args[1];
+                        proccessName = args[2];
+                        isUpdater = true;
+                    }
+                }
+                catch (Exception ex) {
+                    Console.WriteLine(ex.Message);
+                }
+            }
+
+            if (!isUpdater) {
+                Application.EnableVisualStyles();
+                Application.SetCompatibleTextRenderingDefault(false);
+                Application.Run(new Main());
+            }
+            else {
+                try {
+                    if (System.IO.File.Exists(oldPath)) {
+                        EndTask(proccessName);
+
+                        System.IO.File.Delete(oldPath);
+                        System.IO.File.Copy(Application.ExecutablePath, oldPath);
+                    }
+                } catch {
+                    MessageBox.Show("Failed to update application.");
+                    Environment.Exit(1);
+                }
+            }
+        }
+    }
+}
