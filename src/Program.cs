@@ -6,9 +6,7 @@ using System.Windows.Forms;
 namespace Launcher {
     static class Program {
         static void EndTask(string taskname) {
-            foreach (var process in from pr in Process.GetProcesses()
-                                    where pr.ProcessName == taskname
-                                    select pr) {
+            foreach (var process in Process.GetProcessesByName(taskname)) {
 
                 process.Kill();
             }
