@@ -12,5 +12,14 @@ namespace Launcher.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://releases.example/Releases/main/Bootstrap.xml")]
+        public string BootstrapUri {
+            get {
+                return ((string)(this["BootstrapUri"]));
+            }
+        }
     }
 }
