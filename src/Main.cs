@@ -14,7 +14,7 @@ namespace Launcher
 
         public static string homePath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\JalledexLite";
 
-        private static string bootstrapUri = "https://releases.example/Releases/main/Bootstrap.xml";
+        private static string bootstrapUri = Properties.Settings.Default.BootstrapUri;
         private static string bootstrapPath = homePath + "\\Bootstrap.xml";
         private static string updaterPath = homePath + "\\Updtr.exe";
         private static string jrePath = homePath + "\\jre";
@@ -210,15 +210,15 @@ namespace Launcher
 
         private void worker_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
+            if (!Directory.Exists(homePath))
+            {
+                Directory.CreateDirectory(homePath);
+            }
+
             if (!readBootstrap(bootstrapPath))
             {
                 MessageBox.Show("Failed to fetch bootstrap data.");
                 Environment.Exit(0);
-            }
-
-            if (!Directory.Exists(homePath))
-            {
-                Directory.CreateDirectory(homePath);
             }
 
             Networking networking = new Networking(60000);
