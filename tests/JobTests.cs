@@ -82,22 +82,21 @@ namespace Launcher.Tests
             Start("python3", "\"" + Path.Combine(bin, "release_server.py") + "\" \"" + release + "\" " + port);
             WaitFor(() =>
             {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", port)) return true;
-                }
-                catch (SocketException)
-                {
-                    return false;
-                }
+                using (new TcpClient("127.0.0.1", port)) return true;
             });
         }
 
+        // Waits until the condition holds; a file or socket that is not there yet counts as not yet.
         private static void WaitFor(Func<bool> condition)
         {
             Stopwatch watch = Stopwatch.StartNew();
-            while (!condition())
+            while (true)
             {
+                try
+                {
+                    if (condition()) return;
+                }
+                catch (Exception ex) when (ex is IOException || ex is SocketException) { }
                 Assert.True(watch.Elapsed < TimeSpan.FromSeconds(60), "Timed out");
                 Thread.Sleep(200);
             }
@@ -149,17 +148,7 @@ namespace Launcher.Tests
 
             Assert.True(Start("mono", "Launcher.exe").WaitForExit(60000));
 
-            WaitFor(() =>
-            {
-                try
-                {
-                    return File.ReadAllBytes(launcherPath).SequenceEqual(File.ReadAllBytes(served));
-                }
-                catch (IOException)
-                {
-                    return false;
-                }
-            });
+            WaitFor(() => File.ReadAllBytes(launcherPath).SequenceEqual(File.ReadAllBytes(served)));
         }
 
         [Fact]
