@@ -31,9 +31,7 @@ namespace Launcher
             {
                 if (File.Exists(filePath))
                 {
-                    string Result = BytesToString(GetHashSha256(filePath));
-
-                    return Result;
+                    return BytesToString(GetHashSha256(filePath));
                 }
                 else
                 {
