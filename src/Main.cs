@@ -22,7 +22,7 @@ namespace Launcher
         private static string javawPath = homePath + "\\jre\\bin\\javaw.exe";
         private static string clientPath = homePath + "\\Client.jar";
 
-        private static string Char = "\"";
+        private static string quote = "\"";
 
         private List<Bootstrap> bootstraps = new List<Bootstrap>();
 
@@ -106,8 +106,8 @@ namespace Launcher
         {
             stage = 1;
 
-            Networking n = new Networking(60000);
-            n.downloadTextFile(bootstrapUri, bootstrapPath);
+            Networking networking = new Networking(60000);
+            networking.downloadTextFile(bootstrapUri, bootstrapPath);
         }
 
         private bool readBootstrap(string path)
@@ -127,18 +127,18 @@ namespace Launcher
                     {
                         if (reader.IsStartElement())
                         {
-                            Bootstrap object1 = new Bootstrap();
+                            Bootstrap bootstrap = new Bootstrap();
 
                             reader.ReadToFollowing("name");
-                            object1.Name = reader.ReadElementContentAsString();
+                            bootstrap.Name = reader.ReadElementContentAsString();
 
                             reader.ReadToFollowing("path");
-                            object1.Path = reader.ReadElementContentAsString();
+                            bootstrap.Path = reader.ReadElementContentAsString();
 
                             reader.ReadToFollowing("checksum");
-                            object1.Checksum = reader.ReadElementContentAsString();
+                            bootstrap.Checksum = reader.ReadElementContentAsString();
 
-                            bootstraps.Add(object1);
+                            bootstraps.Add(bootstrap);
                         }
 
                     }
@@ -196,7 +196,7 @@ namespace Launcher
         {
             if (File.Exists(javawPath))
             {
-                Process.Start(javawPath, "-jar " + Char + clientPath + Char);
+                Process.Start(javawPath, "-jar " + quote + clientPath + quote);
             }
 
             stage = 10;
@@ -304,16 +304,16 @@ namespace Launcher
 
             if (File.Exists(updaterPath))
             {
-                string checksum = Checksum.SHA256CheckSum(updaterPath);
-                string checksum1 = Checksum.SHA256CheckSum(Application.ExecutablePath);
+                string updaterChecksum = Checksum.SHA256CheckSum(updaterPath);
+                string executableChecksum = Checksum.SHA256CheckSum(Application.ExecutablePath);
 
-                if (checksum1.Equals(checksum) || string.IsNullOrEmpty(launcherChecksum) || !checksum.Equals(launcherChecksum))
+                if (executableChecksum.Equals(updaterChecksum) || string.IsNullOrEmpty(launcherChecksum) || !updaterChecksum.Equals(launcherChecksum))
                 {
                     clearCache(updaterPath);
                 }
                 else
                 {
-                    Process.Start(updaterPath, "-update " + Char + Application.ExecutablePath + Char + " " + Process.GetCurrentProcess().ProcessName);
+                    Process.Start(updaterPath, "-update " + quote + Application.ExecutablePath + quote + " " + Process.GetCurrentProcess().ProcessName);
                     Environment.Exit(0);
                 }
             }
