@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace Launcher {
@@ -15,13 +14,13 @@ namespace Launcher {
         [STAThread]
         static void Main(string[] args) {
             bool isUpdater = false;
-            string oldPath = String.Empty, proccessName = String.Empty;
+            string oldPath = String.Empty, processName = String.Empty;
 
             if (args.Length > 2) {
                 try {
                     if (args[0].Equals("-update")) {
                         oldPath = args[1];
-                        proccessName = args[2];
+                        processName = args[2];
                         isUpdater = true;
                     }
                 }
@@ -38,7 +37,7 @@ namespace Launcher {
             else {
                 try {
                     if (System.IO.File.Exists(oldPath)) {
-                        EndTask(proccessName);
+                        EndTask(processName);
 
                         System.IO.File.Delete(oldPath);
                         System.IO.File.Copy(Application.ExecutablePath, oldPath);
