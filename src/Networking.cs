@@ -55,7 +55,7 @@ namespace Launcher
         {
             try
             {
-                string Result = downloadString(url);
+                string Result = DownloadString(url);
                 StreamWriter writer = new StreamWriter(path);
 
                 writer.Write(Result);
