@@ -29,6 +29,13 @@ namespace Launcher
             DownloadFileCompleted += Networking_DownloadCompleted;
         }
 
+        protected override WebRequest GetWebRequest(Uri address)
+        {
+            WebRequest request = base.GetWebRequest(address);
+            request.Timeout = timeout;
+            return request;
+        }
+
         public string downloadString(string url)
         {
             try
