@@ -8,6 +8,7 @@ namespace Launcher {
             foreach (var process in Process.GetProcessesByName(taskname)) {
 
                 process.Kill();
+                process.WaitForExit();
             }
         }
 
