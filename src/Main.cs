@@ -290,6 +290,10 @@ namespace Launcher
                                     {
                                         clearCache(zipPath);
                                     }
+                                    else if (Directory.Exists(jrePath))
+                                    {
+                                        Directory.Delete(jrePath, true);
+                                    }
                                 }
 
                                 continue;

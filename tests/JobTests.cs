@@ -140,6 +140,20 @@ namespace Launcher.Tests
         }
 
         [Fact]
+        public void ANewRuntimeReplacesTheOneUnpackedBefore()
+        {
+            ServeClientAndRuntime();
+            StartServer();
+            string old = Path.Combine(Directory.CreateDirectory(Path.Combine(homePath, "jre")).FullName, "old runtime");
+            File.WriteAllText(old, "");
+
+            Assert.True(Start("mono", "Launcher.exe").WaitForExit(60000));
+
+            Assert.False(File.Exists(old));
+            WaitFor(() => File.Exists(Path.Combine(homePath, "jre", "bin", "javaw.args")));
+        }
+
+        [Fact]
         public void SelfUpdateReplacesTheLauncherWithTheServedBuild()
         {
             string served = Path.Combine(release, "Launcher.exe");
