@@ -244,7 +244,11 @@ namespace Launcher
                                 clearCache(clientPath);
 
                                 stage = 5;
-                                networking.DownloadFile(obj.Path, clientPath);
+                                try
+                                {
+                                    networking.DownloadFile(obj.Path, clientPath);
+                                }
+                                catch (Exception) { }
 
                                 if (!Checksum.SHA256CheckSum(clientPath).Equals(obj.Checksum))
                                 {
@@ -284,7 +288,11 @@ namespace Launcher
                                 {
                                     clearCache(zipPath);
                                     stage = 8;
-                                    networking.DownloadFile(obj.Path, zipPath);
+                                    try
+                                    {
+                                        networking.DownloadFile(obj.Path, zipPath);
+                                    }
+                                    catch (Exception) { }
 
                                     if (!Checksum.SHA256CheckSum(zipPath).Equals(obj.Checksum))
                                     {
@@ -335,6 +343,11 @@ namespace Launcher
             if (Directory.Exists(jrePath) && File.Exists(clientPath))
             {
                 startClient();
+            }
+            else
+            {
+                MessageBox.Show("Error client does not exist.");
+                Environment.Exit(0);
             }
 
         }

@@ -154,6 +154,22 @@ namespace Launcher.Tests
         }
 
         [Fact]
+        public void AClientThatCannotBeDownloadedIsReportedInAMessageBox()
+        {
+            ServeClientAndRuntime();
+            StartServer();
+            File.Delete(Path.Combine(release, "Client.jar"));
+
+            Start("mono", "Launcher.exe");
+
+            WaitFor(() =>
+            {
+                Process xwininfo = Process.Start(new ProcessStartInfo("xwininfo", "-root -tree") { UseShellExecute = false, RedirectStandardOutput = true });
+                return xwininfo.StandardOutput.ReadToEnd().Contains("\"OK\"");
+            });
+        }
+
+        [Fact]
         public void SelfUpdateReplacesTheLauncherWithTheServedBuild()
         {
             string served = Path.Combine(release, "Launcher.exe");
